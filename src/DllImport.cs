@@ -60,6 +60,19 @@ namespace WindowPositionRestore
 
 	public static class DllIM
 	{
+		public const int					GWL_STYLE						= -16;
+		public static readonly IntPtr		HWND_TOP						= new IntPtr(0);
+		public static readonly IntPtr		HWND_TOPMOST					= new IntPtr(-1);
+		public static readonly IntPtr		HWND_NOTOPMOST					= new IntPtr(-2);
+		public const uint					SWP_NOSIZE						= 0x0001;
+		public const uint					SWP_NOMOVE						= 0x0002;
+		public const uint					SWP_NOACTIVATE					= 0x0010;
+
+		public enum SHOWWINDOW_MODE
+		{
+			SW_RESTORE = 9,
+		}
+
 		[DllImport("SystemDll.dll")]
 		public static extern void	InitOtherModule					();
 

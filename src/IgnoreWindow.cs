@@ -204,6 +204,12 @@ namespace WindowPositionRestore
             }
         }
 
+        /// <summary>
+        /// 編集画面で削除にチェックされたか（Ignore.xml には保存しない）
+        /// </summary>
+        [XmlIgnore]
+        public bool Delete { get; set; }
+
         public CIgnoreWindow()
         {
 

@@ -18,7 +18,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Interactivity;
 using System.Windows.Threading;
-using Microsoft.Expression.Interactivity.Core;
 
 namespace WindowPositionRestore
 {
@@ -123,6 +122,8 @@ namespace WindowPositionRestore
 
 			// 無視リストを読み込む
 			((MainViewModel)DataContext).Ignore.LoadIgnoreWin();
+			// 読み込んだレイアウトを描き直すコマンドを渡す
+			((MainViewModel)DataContext).rDrawRectCommand = DrawRectCommand;
 
 			// タイマー設定
 			_timer = new DispatcherTimer();

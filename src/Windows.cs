@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 
 namespace WindowPositionRestore
@@ -27,6 +28,14 @@ namespace WindowPositionRestore
         {
             return MarshalUtil.GetStringFromAnsi(szExeFile, 520);
         }
+    }
+
+    /// <summary>
+    /// szExeFile の領域 (520 バイト)
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Size = 520)]
+    public struct WcharStruct_520
+    {
     }
 
     /// <summary>

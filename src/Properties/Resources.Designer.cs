@@ -112,9 +112,29 @@ namespace WindowPositionRestore.Properties {
                 return ResourceManager.GetString("IgnoreWindow_Button_03", resourceCulture);
             }
         }
+        public static string IgnoreWindow_DataGridHeader_01 {
+            get {
+                return ResourceManager.GetString("IgnoreWindow_DataGridHeader_01", resourceCulture);
+            }
+        }
+        public static string IgnoreWindow_DataGridHeader_02 {
+            get {
+                return ResourceManager.GetString("IgnoreWindow_DataGridHeader_02", resourceCulture);
+            }
+        }
+        public static string IgnoreWindow_DataGridHeader_03 {
+            get {
+                return ResourceManager.GetString("IgnoreWindow_DataGridHeader_03", resourceCulture);
+            }
+        }
         public static string IgnoreWindow_Message_01_Title {
             get {
                 return ResourceManager.GetString("IgnoreWindow_Message_01_Title", resourceCulture);
+            }
+        }
+        public static string IgnoreWindow_Text_01 {
+            get {
+                return ResourceManager.GetString("IgnoreWindow_Text_01", resourceCulture);
             }
         }
         public static string IgnoreWindowTitle {
