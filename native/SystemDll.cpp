@@ -125,8 +125,21 @@ EXPORT BOOL SetWindowPlacementByNoSize(HWND hwnd, WINDOWPLACEMENT* wp)
 }
 
 // Puts the window at movePos when that rectangle lies on a monitor, else at defPos.
+// movePos and defPos are WPF units (1/96 inch); SetWindowPos takes pixels at the window's DPI.
 EXPORT BOOL RestoreWindow(HWND hwnd, RECT movePos, RECT defPos)
 {
+	typedef UINT (WINAPI *Fn)(HWND);
+	Fn f = (Fn)(void*)GetProcAddress(GetModuleHandleW(L"user32.dll"), "GetDpiForWindow");
+	int dpi = f ? (int)f(hwnd) : 0;
+	if (!dpi) {   // Windows 8.1: the screen's DPI
+		HDC dc = GetDC(NULL);
+		dpi = GetDeviceCaps(dc, LOGPIXELSX);
+		ReleaseDC(NULL, dc);
+	}
+	for (RECT* r : { &movePos, &defPos }) {
+		r->left = MulDiv(r->left, dpi, 96); r->top = MulDiv(r->top, dpi, 96);
+		r->right = MulDiv(r->right, dpi, 96); r->bottom = MulDiv(r->bottom, dpi, 96);
+	}
 	bool on = movePos.right > movePos.left && movePos.bottom > movePos.top &&
 	          MonitorFromRect(&movePos, MONITOR_DEFAULTTONULL) != NULL;
 	RECT r = on ? movePos : defPos;
@@ -588,9 +601,10 @@ EXPORT int GetBitmapBuffer_withDXGI(RECT rect, BYTE* buffer)
 			HRESULT hr = o.out->DuplicateOutput(o.dev, &o.dup);
 			if (FAILED(hr)) {
 				o.dup = NULL;
-				// secure desktop, mode change, too many duplications, session away: try again later
+				// secure desktop, mode change, too many duplications, session away, mode not duplicable
+				// now: try again later
 				if (hr != E_ACCESSDENIED && hr != DXGI_ERROR_ACCESS_LOST && hr != DXGI_ERROR_NOT_CURRENTLY_AVAILABLE &&
-				    hr != DXGI_ERROR_SESSION_DISCONNECTED) return 2;
+				    hr != DXGI_ERROR_SESSION_DISCONNECTED && hr != DXGI_ERROR_UNSUPPORTED) return 2;
 				continue;
 			}
 		}

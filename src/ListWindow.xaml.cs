@@ -19,6 +19,11 @@ namespace WindowPositionRestore
 		/// </summary>
 		private bool _bSelectFromMain;
 
+		/// <summary>
+		/// 最後にスクロールした行。同じ行の再選択ではスクロールしない
+		/// </summary>
+		private CInfoWindow _scrolledItem;
+
 		public ListWindow()
 		{
 			InitializeComponent();
@@ -65,10 +70,11 @@ namespace WindowPositionRestore
 		{
 			_bSelectFromMain = true;
 			dataGrid.SelectedItem = cur;
-			if (cur != null)
+			if (cur != null && cur != _scrolledItem)
 			{
 				dataGrid.ScrollIntoView(cur);
 			}
+			_scrolledItem = cur;
 			_bSelectFromMain = false;
 		}
 

@@ -4,6 +4,7 @@
 // (a suspended process), SetWindowPlacement on another process's window.
 #include <windows.h>
 #include <cstdio>
+#include <cstdlib>
 #include <cwchar>
 #include <cstring>
 #include <string>
@@ -80,7 +81,14 @@ static bool SameRect(const RECT& a, const RECT& b)
 	return a.left == b.left && a.top == b.top && a.right == b.right && a.bottom == b.bottom;
 }
 
-int main()
+// a rectangle in WPF units (1/96 inch) as pixels at dpi
+static RECT Px(const RECT& r, int dpi)
+{
+	return { MulDiv(r.left, dpi, 96), MulDiv(r.top, dpi, 96), MulDiv(r.right, dpi, 96), MulDiv(r.bottom, dpi, 96) };
+}
+
+// argument: the DPI that the run set (Makefile runs this at 96 and 144)
+int main(int argc, char** argv)
 {
 	dll = LoadLibraryW(L"SystemDll.dll");
 	Check(dll != NULL, "SystemDll.dll loads");
@@ -188,11 +196,13 @@ int main()
 	HWND own = CreateWindowExW(0, L"STATIC", L"fullscreen", WS_POPUP | WS_VISIBLE, m.left, m.top,
 	                           m.right - m.left, m.bottom - m.top, NULL, NULL, NULL, NULL);
 	Check(own && IsWindowFullScreen(own), "IsWindowFullScreen is true for a window covering its monitor");
+	int dpi = (int)GetDpiForWindow(own);
+	Check(argc < 2 || dpi == atoi(argv[1]), "the window has the DPI that the run set");
 	RECT move = { 50, 60, 450, 360 }, def = { 20, 30, 220, 230 }, off = { 30000, 30000, 30400, 30300 };
-	Check(RestoreWindow(own, move, def) && GetWindowRect(own, &wr) && SameRect(wr, move),
-	      "RestoreWindow puts the window at movePos when that is on a monitor");
-	Check(RestoreWindow(own, off, def) && GetWindowRect(own, &wr) && SameRect(wr, def),
-	      "RestoreWindow puts the window at defPos when movePos is on no monitor");
+	Check(RestoreWindow(own, move, def) && GetWindowRect(own, &wr) && SameRect(wr, Px(move, dpi)),
+	      "RestoreWindow puts the window at movePos, scaled to the window's DPI, when that is on a monitor");
+	Check(RestoreWindow(own, off, def) && GetWindowRect(own, &wr) && SameRect(wr, Px(def, dpi)),
+	      "RestoreWindow puts the window at defPos, scaled to the window's DPI, when movePos is on no monitor");
 	DestroyWindow(own);
 
 	// virtual desktops on a single desktop (Windows 8.1 mode)
