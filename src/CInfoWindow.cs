@@ -419,10 +419,10 @@ namespace WindowPositionRestore
                 right = innerWin_left + innerWin_width + borderSize,
                 bottom = innerWin_top + innerWin_height + borderSize
             };
-            Rect = hopeRect;
-            // BorderSize is set after Rect, so bindings recalculated by Rect's notifications still
-            // use the old border.
+            // BorderSize is set before Rect, so bindings recalculated by Rect's notifications
+            // already use the new border.
             BorderSize = borderSize;
+            Rect = hopeRect;
         }
         public event PropertyChangedEventHandler PropertyChanged;
         protected virtual void RaisePropertyChanged([CallerMemberName] string propertyName = "")

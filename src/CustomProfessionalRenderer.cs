@@ -41,8 +41,10 @@ namespace WindowPositionRestore
                     rect.Location = new Point(rect.X + rectImg.Width, rect.Y);
                     rect.Width = CommonCls.CONST_PIN_SIZE;
 
-                    Brush brushBackGround = new SolidBrush(ProfessionalColors.MenuItemSelectedGradientBegin);
-                    e.Graphics.FillRectangle(brushBackGround, e.Item.ContentRectangle);
+                    using (Brush brushBackGround = new SolidBrush(ProfessionalColors.MenuItemSelectedGradientBegin))
+                    {
+                        e.Graphics.FillRectangle(brushBackGround, e.Item.ContentRectangle);
+                    }
 
                     // A cursor over the button area gets the 50 variant of the image, so the
                     // button shows hover feedback separate from the rest of the item.
@@ -69,7 +71,10 @@ namespace WindowPositionRestore
                         e.Graphics.DrawImage(_imgUnPin, rect);
                     }
 
-                    e.Graphics.DrawRectangle(new Pen(ProfessionalColors.MenuItemBorder), e.Item.ContentRectangle);
+                    using (var pen = new Pen(ProfessionalColors.MenuItemBorder))
+                    {
+                        e.Graphics.DrawRectangle(pen, e.Item.ContentRectangle);
+                    }
                 }
                 else if (e.Item.Name.Contains(CommonCls.CONST_PRE_XML_HISTORY) && TaskBarComponent._menuXMLPinCnt < CommonCls.CONST_XML_PIN_MAX)
                 {
@@ -79,8 +84,10 @@ namespace WindowPositionRestore
                     rect.Location = new Point(rect.X + rectImg.Width, rect.Y);
                     rect.Width = CommonCls.CONST_PIN_SIZE;
 
-                    Brush brushBackGround = new SolidBrush(ProfessionalColors.MenuItemSelectedGradientBegin);
-                    e.Graphics.FillRectangle(brushBackGround, e.Item.ContentRectangle);
+                    using (Brush brushBackGround = new SolidBrush(ProfessionalColors.MenuItemSelectedGradientBegin))
+                    {
+                        e.Graphics.FillRectangle(brushBackGround, e.Item.ContentRectangle);
+                    }
 
                     if (pt.X >= rect.Location.X)
                     {
@@ -103,7 +110,10 @@ namespace WindowPositionRestore
                         e.Graphics.DrawImage(_imgPin, rect);
                     }
 
-                    e.Graphics.DrawRectangle(new Pen(ProfessionalColors.MenuItemBorder), e.Item.ContentRectangle);
+                    using (var pen = new Pen(ProfessionalColors.MenuItemBorder))
+                    {
+                        e.Graphics.DrawRectangle(pen, e.Item.ContentRectangle);
+                    }
                 }
                 else
                 {

@@ -32,7 +32,7 @@ namespace WindowPositionRestore
 		public uint						cxWindowBorders;
 		public uint						cyWindowBorders;
 		public ushort					atomWindowType;
-		public uint						wCreatorVersion;
+		public ushort					wCreatorVersion;
 	};
 
 	[StructLayout(LayoutKind.Sequential)]
@@ -275,6 +275,6 @@ namespace WindowPositionRestore
 		//----- DWM API
 
 		[DllImport("dwmapi.dll")]
-		public static extern long	DwmGetWindowAttribute			(IntPtr hWnd, uint dwAttribute, ref StRes rect, int cbAttribute);
+		public static extern int	DwmGetWindowAttribute			(IntPtr hWnd, uint dwAttribute, ref StRes rect, int cbAttribute);
 	}
 }

@@ -210,12 +210,12 @@ namespace WindowPositionRestore
         /// <summary>
         /// ウインドウを少し待ってからクローズ
         /// </summary>
-        private void
+        private async void
         CloseWindowAfter1Sec()
         {
-            // Runs on the UI thread, so the window stays frozen for two seconds. The final
-            // progress, detail and error text are shown before the wait.
-            Thread.Sleep(2000);
+            // The waits are awaited on the UI thread, so the window keeps rendering and shows the
+            // final progress, detail and error text while it waits.
+            await Task.Delay(2000);
 
             //イベントキューを全て処理する
             var dframe = new System.Windows.Threading.DispatcherFrame();
@@ -228,7 +228,7 @@ namespace WindowPositionRestore
 
             // A second two-second pause, so the window closes about four seconds after completion
             // or cancel.
-            Thread.Sleep(2000);
+            await Task.Delay(2000);
             Close();
         }
 

@@ -227,7 +227,11 @@ namespace WindowPositionRestore
 				}
 			}
 
-			_subWin.Close();
+			// The list window is created by the first draw, so it is null before the first tick.
+			if (_subWin != null)
+			{
+				_subWin.Close();
+			}
 
 			// Ends the capture that RectObjects_CalcScale started on the first draw.
 			CloseOutputDuplication_withDXGI();
@@ -883,8 +887,9 @@ namespace WindowPositionRestore
 				);
 				if (bDxgi)
 				{
-					// When the capture call sets bDxgi, the main window closes.
-					Close();
+					// When the capture call sets bDxgi, the main window closes once the current
+					// draw has finished, so the draw never shows the list window after it closed.
+					Dispatcher.BeginInvoke(new Action(Close));
 				}
 			}
 

@@ -436,6 +436,9 @@ namespace WindowPositionRestore
                     return;
                 }
 
+                // As in the MouseUp handler, the menu is closed here, because Closing cancels
+                // item-click closes for file items.
+                contextMenuStrip1.Close();
                 LaunchProgram_On_XML_History_or_Pin(sFileName);
             }
         }
