@@ -1,67 +1,180 @@
+using Microsoft.Win32;
+using System;
+using System.IO;
+using System.Management;
+using System.Threading;
 using System.Windows;
+using System.Windows.Threading;
 
 namespace WindowPositionRestore
 {
     /// <summary>
-    /// Shared constants and process-wide settings; the two mutable fields are set at run time and
-    /// read by other classes.
+    /// App.xaml の相互作用ロジック
     /// </summary>
-    public static class CommonCls
+    public partial class App : Application
     {
-        public static string CUR_WIN_VERSION;
-        public static string CUR_UWP_PROGRAM_NAME;
+        private TaskBarComponent taskComponent = null;
 
+        [STAThread]
+        public static void Main()
+        {
+            // User settings are migrated from the previous install once, and the flag is then
+            // persisted so the migration does not repeat.
+            if (WindowPositionRestore.Properties.Settings.Default.IsUpgrade == false)
+            {
+                WindowPositionRestore.Properties.Settings.Default.Upgrade();
+                WindowPositionRestore.Properties.Settings.Default.IsUpgrade = true;
+                WindowPositionRestore.Properties.Settings.Default.Save();
+            }
 
-        /// <summary>
-        /// Full build string for Windows 8.1, while the Windows 10 value is only a prefix, so it
-        /// must be matched as a prefix rather than by equality.
-        /// </summary>
-        public static readonly string WIN_VERSION_81 = "6.3.9600";
-        public static readonly string WIN_VERSION_10 = "10.0.";
+            var managementClass = new ManagementClass("Win32_OperatingSystem");
+            // Only the first operating system instance is used; every path ends the loop after one
+            // pass.
+            foreach (ManagementObject obj in managementClass.GetInstances())
+            {
+                CommonCls.CUR_WIN_VERSION = obj["Version"].ToString();
+                // Windows 8.1 selects a different UWP program name and skips the DPI setup below.
+                if (CommonCls.CUR_WIN_VERSION.Substring(0, CommonCls.WIN_VERSION_81.Length) == CommonCls.WIN_VERSION_81)
+                {
+                    DllIM.SetExceptbWin8(false);
+                    CommonCls.CUR_UWP_PROGRAM_NAME = CommonCls.CONSTUWP_PROGRAM_NAME_WIN81;
+                    break;
+                }
+                else
+                {
+                    CommonCls.CUR_UWP_PROGRAM_NAME = CommonCls.CONSTUWP_PROGRAM_NAME_WIN10;
+                }
 
-        public static readonly string CONSTUWP_PROGRAM_NAME_WIN81 = "WWAHost.exe";
-        public static readonly string CONSTUWP_PROGRAM_NAME_WIN10 = "ApplicationFrameHost.exe";
-        /// <summary>
-        /// Executable name that matches no real process, usable where a program name is required
-        /// but nothing should match.
-        /// </summary>
-        public static readonly string CONSTDUMMY_PROGRAM_NAME = "ZZZZZZZZ.ZZZ";
+                int buildNumber;
+                if (int.TryParse(obj["BuildNumber"].ToString(), out buildNumber))
+                {
+                    DllIM.SetThreadDpi(buildNumber);
+                }
 
-        public static readonly string CONST_DES_EXPLORE_NAME = @"C:\WINDOWS\explorer.exe";
-        public static readonly int RETRY_MAX = 5;
+                break;
+            }
 
-        public const int CONST_INFORMATION_WINDOW_EXEC_COMMAND = 1;
-        public const int CONST_INFORMATION_WINDOW_LAYOUT_WINDOW = 2;
+           var commandLineArgs = Environment.GetCommandLineArgs();
+           // With an existing file as the first argument, the app only shows that layout's details
+           // in a dialog and exits. It never takes the single-instance lock or starts the tray.
+           if (commandLineArgs.Length > 1 && File.Exists(commandLineArgs[1]) == true)
+            {
+                var viewMode = new MainViewModel(true);
+                if (viewMode.LoadFile(commandLineArgs[1]))
+                {
+                    var window = new InformationWindow(viewMode);
+                    window.Topmost = true;
+                    window.ShowDialog();
+                }
 
-        public static readonly int WM_SYSCOMMAND = 0x0112;
-        public static readonly int MF_SEPARATOR = 0x0800;
-        public static readonly int ABOUT_MENU = 100;
+                return;
+            }
 
-        public static readonly int CONST_WINDOW_MAIN_LEFT = 120;
-        public static readonly int CONST_WINDOW_MAIN_TOP = 120;
-        public static readonly int CONST_WINDOW_MAIN_WIDTH = 889;
-        public static readonly int CONST_WINDOW_MAIN_HEIGHT = 400;
+            bool isCreated;
+            // A named system semaphore enforces a single tray instance. If the name already
+            // exists, this process reports the error and exits.
+            using (var mutex = new Semaphore(1, 1, "WindowPositionRestore", out isCreated))
+            {
+                try
+                {
+                    if (!isCreated)
+                    {
+                        MessageBox.Show(WindowPositionRestore.Properties.Resources.Error_02_Message_Contents, WindowPositionRestore.Properties.Resources.Error_02_Message_Title);
+                        return;
+                    }
 
-        public static readonly int CONST_WINDOW_LIST_WIDTH = 930;
-        public static readonly int CONST_WINDOW_LIST_HEIGHT = 200;
-        public static readonly int CONST_PIN_SIZE = 20;
+                    var app = new App();
+                    app.InitializeComponent();
+                    app.DispatcherUnhandledException += (o, e) => { MessageBox.Show("Catch app unhandled exception.\r\n" + e.Exception.Message, "Window Position Restore Critical Error"); };
+                    app.Run();
+                }
+                finally
+                {
+                    mutex.Dispose();
+                }
+            }
+        }
 
-        /// <summary>
-        /// Upper bound on numbered history entries; keys are built as this prefix plus an index.
-        /// </summary>
-        public static readonly int CONST_XML_HISTORY_MAX = 10;
-        public static readonly string CONST_PRE_XML_HISTORY = "XML_History_";
+        private void Event_PowerModeChanged(object sender, Microsoft.Win32.PowerModeChangedEventArgs e)
+        {
+            switch (e.Mode)
+            {
+                case PowerModes.Resume:
+                    break;
 
-        public static readonly int CONST_XML_PIN_MAX = 10;
-        public static readonly string CONST_PRE_XML_PIN = "XML_Pin_";
+                case PowerModes.Suspend:
+                    if (taskComponent != null)
+                    {
+                        taskComponent.SetSuspend();
+                    }
 
-        public static readonly int CONST_ONLY_CURRENT_DESKTOP = 1;
+                    break;
+            }
+        }
 
-        /// <summary>
-        /// Reference DPI at 100% scaling; also the fallback when no monitor matches a rectangle.
-        /// </summary>
-        public const int CONST_NORMAL_DPI = 96;
+        private void Event_SessionSwitch(object sender, Microsoft.Win32.SessionSwitchEventArgs e)
+        {
+            switch (e.Reason)
+            {
+                case SessionSwitchReason.SessionLock:
+                    if (taskComponent != null)
+                    {
+                        taskComponent.SetLock();
+                    }
 
-        public const int CONST_RTN_FALSE = 1;
+                    break;
+
+                case SessionSwitchReason.SessionUnlock:
+                    if (taskComponent != null)
+                    {
+                        taskComponent.ExecUnLock();
+                    }
+
+                    break;
+
+                default:
+                    break;
+            }
+        }
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+            // Shutdown is explicit because the app lives in the tray and has no main window whose
+            // closing should end it.
+            this.ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            taskComponent = new TaskBarComponent();
+            // These are static system events. They must be detached in OnExit, or the handlers
+            // keep this instance alive.
+            SystemEvents.PowerModeChanged += new PowerModeChangedEventHandler(Event_PowerModeChanged);
+            SystemEvents.SessionSwitch += new SessionSwitchEventHandler(Event_SessionSwitch);
+        }
+
+        protected override void OnExit(ExitEventArgs e)
+        {
+            SystemEvents.PowerModeChanged -= new PowerModeChangedEventHandler(Event_PowerModeChanged);
+            SystemEvents.SessionSwitch -= new SessionSwitchEventHandler(Event_SessionSwitch);
+
+            base.OnExit(e);
+            taskComponent.Dispose();
+        }
+
+        private void App_SessionEnding(object sender, SessionEndingCancelEventArgs e)
+        {
+            // On logoff or shutdown, history and pins are saved, because OnExit may not run in
+            // time.
+            if (taskComponent != null)
+                taskComponent.SaveLoadXMLHistoryAndXMLPin();
+        }
+
+        public void SetXMLFileHistoryAndSetMenu(string xmlFileName)
+        {
+            this.taskComponent.SetMenuXMLFileHistory(xmlFileName);
+        }
+
+        public void SaveLayoutLastExecPosition()
+        {
+            this.taskComponent.Save_Layout_LastExec_Position(null, null);
+        }
     }
 }
