@@ -37,12 +37,12 @@ namespace WindowPositionRestore
                 if (CommonCls.CUR_WIN_VERSION.Substring(0, CommonCls.WIN_VERSION_81.Length) == CommonCls.WIN_VERSION_81)
                 {
                     DllIM.SetExceptbWin8(false);
-                    CommonCls.CUR_UWP_PROGRAM_NAME = CommonCls.CONSTUWP_PROGRAM_NAME_WIN81;
+                    CommonCls.CUR_UWP_PROGRAM_NAME = CommonCls.CONST_UWP_PROGRAM_NAME_WIN81;
                     break;
                 }
                 else
                 {
-                    CommonCls.CUR_UWP_PROGRAM_NAME = CommonCls.CONSTUWP_PROGRAM_NAME_WIN10;
+                    CommonCls.CUR_UWP_PROGRAM_NAME = CommonCls.CONST_UWP_PROGRAM_NAME_WIN10;
                 }
 
                 int buildNumber;
@@ -59,10 +59,10 @@ namespace WindowPositionRestore
            // in a dialog and exits. It never takes the single-instance lock or starts the tray.
            if (commandLineArgs.Length > 1 && File.Exists(commandLineArgs[1]) == true)
             {
-                var viewMode = new MainViewModel(true);
-                if (viewMode.LoadFile(commandLineArgs[1]))
+                var viewModel = new MainViewModel(true);
+                if (viewModel.LoadFile(commandLineArgs[1]))
                 {
-                    var window = new InformationWindow(viewMode);
+                    var window = new InformationWindow(viewModel);
                     window.Topmost = true;
                     window.ShowDialog();
                 }
@@ -73,7 +73,7 @@ namespace WindowPositionRestore
             bool isCreated;
             // A named system semaphore enforces a single tray instance. If the name already
             // exists, this process reports the error and exits.
-            using (var mutex = new Semaphore(1, 1, "WindowPositionRestore", out isCreated))
+            using (var semaphore = new Semaphore(1, 1, "WindowPositionRestore", out isCreated))
             {
                 try
                 {
@@ -90,7 +90,7 @@ namespace WindowPositionRestore
                 }
                 finally
                 {
-                    mutex.Dispose();
+                    semaphore.Dispose();
                 }
             }
         }
@@ -164,7 +164,7 @@ namespace WindowPositionRestore
             // On logoff or shutdown, history and pins are saved, because OnExit may not run in
             // time.
             if (taskComponent != null)
-                taskComponent.SaveLoadXMLHistoryAndXMLPin();
+                taskComponent.SaveXMLHistoryAndXMLPin();
         }
 
         public void SetXMLFileHistoryAndSetMenu(string xmlFileName)

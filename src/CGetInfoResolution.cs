@@ -47,10 +47,10 @@ namespace WindowPositionRestore
             curDisplay.realRect = res;
 
             // cbSize must be set before the call, or the structure is not filled.
-            StMONITORINFO doco = new StMONITORINFO { cbSize = Marshal.SizeOf(typeof(StMONITORINFO)) };
+            StMONITORINFO monitorInfo = new StMONITORINFO { cbSize = Marshal.SizeOf(typeof(StMONITORINFO)) };
 
-            DllIM.GetMonitorInfo(moni, ref doco);
-            curDisplay.workRect = doco.rcWork;
+            DllIM.GetMonitorInfo(moni, ref monitorInfo);
+            curDisplay.workRect = monitorInfo.rcWork;
 
             // Only dpiX is read elsewhere; the type argument 0 is passed through unchanged.
             DllIM.GetDpiForMonitor(moni, 0, ref curDisplay.dpiX, ref curDisplay.dpiY);

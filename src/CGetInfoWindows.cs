@@ -268,7 +268,7 @@ namespace WindowPositionRestore
         /// DXGIでのキャプチャ
         /// </summary>
         /// <returns>表示用ブラシ(取得できない場合はnull)</returns>
-        public System.Windows.Media.ImageBrush  CaptureActiveWindow4_widthDXGI(IntPtr hWnd
+        public System.Windows.Media.ImageBrush  CaptureActiveWindow_withDXGI(IntPtr hWnd
                                                                                 , double xScale
                                                                                 , double yScale
                                                                                 , int displayMaxLeft
@@ -350,7 +350,7 @@ namespace WindowPositionRestore
         /// Graphics Captureでのキャプチャ
         /// </summary>
         /// <returns>表示用ブラシ(取得できない場合はnull)</returns>
-        public System.Windows.Media.ImageBrush CaptureActiveWindow5_GraphicsCapture(IntPtr hWnd
+        public System.Windows.Media.ImageBrush CaptureActiveWindow_GraphicsCapture(IntPtr hWnd
                                                                                 , double xScale
                                                                                 , double yScale
                                                                                 , int displayMaxLeft

@@ -22,7 +22,7 @@ namespace WindowPositionRestore
         /// <summary>
         /// Selection used when radio buttons are off; it is independent of the per-desktop table.
         /// </summary>
-        private CInfoWindow _SetGuid;
+        private CInfoWindow _SelectedWindow;
         /// <summary>
         /// ツールウィンドウのGUID
         /// </summary>
@@ -93,7 +93,7 @@ namespace WindowPositionRestore
             }
 
             //捜査モード
-            _SetGuid = selectedWin;
+            _SelectedWindow = selectedWin;
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace WindowPositionRestore
                 return;
             }
             //捜査モード
-            _SetGuid = null;
+            _SelectedWindow = null;
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace WindowPositionRestore
                 return null;
             }
             //捜査モード
-            return _SetGuid;
+            return _SelectedWindow;
         }
     }
 }

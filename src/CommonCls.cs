@@ -19,13 +19,13 @@ namespace WindowPositionRestore
         public static readonly string WIN_VERSION_81 = "6.3.9600";
         public static readonly string WIN_VERSION_10 = "10.0.";
 
-        public static readonly string CONSTUWP_PROGRAM_NAME_WIN81 = "WWAHost.exe";
-        public static readonly string CONSTUWP_PROGRAM_NAME_WIN10 = "ApplicationFrameHost.exe";
+        public static readonly string CONST_UWP_PROGRAM_NAME_WIN81 = "WWAHost.exe";
+        public static readonly string CONST_UWP_PROGRAM_NAME_WIN10 = "ApplicationFrameHost.exe";
         /// <summary>
         /// Executable name that matches no real process, usable where a program name is required
         /// but nothing should match.
         /// </summary>
-        public static readonly string CONSTDUMMY_PROGRAM_NAME = "ZZZZZZZZ.ZZZ";
+        public static readonly string CONST_DUMMY_PROGRAM_NAME = "ZZZZZZZZ.ZZZ";
 
         public static readonly string CONST_DES_EXPLORE_NAME = @"C:\WINDOWS\explorer.exe";
         public static readonly int RETRY_MAX = 5;

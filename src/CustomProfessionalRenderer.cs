@@ -54,8 +54,8 @@ namespace WindowPositionRestore
                         // renderer's lifetime.
                         if (_imgUnPin50 == null)
                         {
-                            var str = Assembly.GetExecutingAssembly().GetManifestResourceStream("WindowPositionRestore.Resource.unpina50.png");
-                            _imgUnPin50 = Image.FromStream(str);
+                            var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("WindowPositionRestore.Resource.unpina50.png");
+                            _imgUnPin50 = Image.FromStream(stream);
                         }
 
                         e.Graphics.DrawImage(_imgUnPin50, rect);
@@ -64,8 +64,8 @@ namespace WindowPositionRestore
                     {
                         if (_imgUnPin == null)
                         {
-                            var str = Assembly.GetExecutingAssembly().GetManifestResourceStream("WindowPositionRestore.Resource.unpina.png");
-                            _imgUnPin = Image.FromStream(str);
+                            var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("WindowPositionRestore.Resource.unpina.png");
+                            _imgUnPin = Image.FromStream(stream);
                         }
 
                         e.Graphics.DrawImage(_imgUnPin, rect);
@@ -93,8 +93,8 @@ namespace WindowPositionRestore
                     {
                         if (_imgPin50 == null)
                         {
-                            var str = Assembly.GetExecutingAssembly().GetManifestResourceStream("WindowPositionRestore.Resource.pina50.png");
-                            _imgPin50 = Image.FromStream(str);
+                            var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("WindowPositionRestore.Resource.pina50.png");
+                            _imgPin50 = Image.FromStream(stream);
                         }
 
                         e.Graphics.DrawImage(_imgPin50, rect);
@@ -103,8 +103,8 @@ namespace WindowPositionRestore
                     {
                         if (_imgPin == null)
                         {
-                            var str = Assembly.GetExecutingAssembly().GetManifestResourceStream("WindowPositionRestore.Resource.pina.png");
-                            _imgPin = Image.FromStream(str);
+                            var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("WindowPositionRestore.Resource.pina.png");
+                            _imgPin = Image.FromStream(stream);
                         }
 
                         e.Graphics.DrawImage(_imgPin, rect);

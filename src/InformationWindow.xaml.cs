@@ -11,15 +11,15 @@ namespace WindowPositionRestore
     /// </summary>
     public partial class InformationWindow : Window
     {
-        private MainViewModel _view;
+        private MainViewModel _viewModel;
         private CRestoreWindows _win;
         private int _iMode;
 
         private CancellationTokenSource _cancel;
         private EventWaitHandle _eventDoing;
-        private Task<bool> _ta;
+        private Task<bool> _task;
 
-        internal InformationWindow(MainViewModel view)
+        internal InformationWindow(MainViewModel viewModel)
         {
             InitializeComponent();
 
@@ -29,7 +29,7 @@ namespace WindowPositionRestore
             // 1 selects the program-launch job. Window_Activated and Retry both switch on this
             // value.
             _iMode = 1;
-            _view = view;
+            _viewModel = viewModel;
             this.Title = Properties.Resources.InformationWindowTitle_01;
             button_Cancel.IsEnabled = true;
             button_Retry.IsEnabled = false;
@@ -86,10 +86,10 @@ namespace WindowPositionRestore
         /// <param name="e"></param>
         private void Window_Activated(object sender, EventArgs e)
         {
-            // Activated fires each time the window regains focus. _ta stays non-null once a job
+            // Activated fires each time the window regains focus. _task stays non-null once a job
             // has started, so the job starts only on the first activation. Retry starts its own
             // run and does not go through here.
-            if (_ta != null) return;
+            if (_task != null) return;
 
             switch (_iMode)
             {
@@ -137,10 +137,10 @@ namespace WindowPositionRestore
             _eventDoing = new EventWaitHandle(true, EventResetMode.ManualReset);
             try
             {
-                _ta = Task.Run(() => { return _view.ExecProgram(progress, _cancel.Token, _eventDoing); });
+                _task = Task.Run(() => { return _viewModel.ExecProgram(progress, _cancel.Token, _eventDoing); });
                 // A false result leaves the window open with its buttons as the last progress
                 // report set them. Only the layout job switches to retry-only on false.
-                if (await _ta)
+                if (await _task)
                 {
                     myProgress.Value = 100;
                     label_Detail.Text = Properties.Resources.InformationWindow_Detail_01_02;
@@ -148,7 +148,7 @@ namespace WindowPositionRestore
                     button_Retry.IsEnabled = false;
                     button_Cancel.IsEnabled = false;
 
-                    CloseWindowAfter1Sec();
+                    CloseWindowAfterWait();
                 }
             }
             catch (OperationCanceledException)
@@ -157,7 +157,7 @@ namespace WindowPositionRestore
                 button_Retry.IsEnabled = false;
                 label_Error.Text = Properties.Resources.InformationWindow_Error_01_01;
 
-                CloseWindowAfter1Sec();
+                CloseWindowAfterWait();
             }
         }
         #endregion
@@ -175,10 +175,10 @@ namespace WindowPositionRestore
             _cancel = new CancellationTokenSource();
             try
             {
-                // Retry calls this again, replacing _cancel and _ta. The new token is the one
+                // Retry calls this again, replacing _cancel and _task. The new token is the one
                 // Cancel will signal.
-                _ta = Task.Run(() => { return _win.RestoreWindowPosition(progress, _cancel.Token); });
-                if (await _ta)
+                _task = Task.Run(() => { return _win.RestoreWindowPosition(progress, _cancel.Token); });
+                if (await _task)
                 {
                     myProgress.Value = 100;
                     label_Detail.Text = Properties.Resources.InformationWindow_Detail_02_03;
@@ -186,7 +186,7 @@ namespace WindowPositionRestore
                     button_Retry.IsEnabled = false;
                     button_Cancel.IsEnabled = false;
 
-                    CloseWindowAfter1Sec();
+                    CloseWindowAfterWait();
                 }
                 else
                 {
@@ -202,7 +202,7 @@ namespace WindowPositionRestore
                 button_Retry.IsEnabled = false;
                 label_Error.Text = Properties.Resources.InformationWindow_Error_02_02;
 
-                CloseWindowAfter1Sec();
+                CloseWindowAfterWait();
             }
         }
         #endregion
@@ -211,7 +211,7 @@ namespace WindowPositionRestore
         /// ウインドウを少し待ってからクローズ
         /// </summary>
         private async void
-        CloseWindowAfter1Sec()
+        CloseWindowAfterWait()
         {
             // The waits are awaited on the UI thread, so the window keeps rendering and shows the
             // final progress, detail and error text while it waits.

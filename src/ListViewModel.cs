@@ -17,14 +17,14 @@ namespace WindowPositionRestore {
 		/// <summary>
 		/// データリストプロパティ
 		/// </summary>
-		public ObservableCollection<CInfoWindow> listWinX {
+		public ObservableCollection<CInfoWindow> ListWin {
 			get {
 				return this._listWin;
 			}
 			set {
 				// データリストに変更通知を発行する。（変更が画面に反映される。）
 				this._listWin = value;
-				RaisePropertyChanged("listWinX");
+				RaisePropertyChanged("ListWin");
 			}
 		}
 
@@ -37,7 +37,7 @@ namespace WindowPositionRestore {
 		}
 
 		public void SetListInformation(ObservableCollection<CInfoWindow> oc) {
-			listWinX = oc;
+			ListWin = oc;
 		}
 
 		//UWPストアアプリ名の変更
@@ -45,7 +45,7 @@ namespace WindowPositionRestore {
 			// Toggles between the store app name and the placeholder name; any other name becomes
 			// the store app name.
 			if (cur.ProgramName == CommonCls.CUR_UWP_PROGRAM_NAME) {
-				cur.ProgramName = CommonCls.CONSTDUMMY_PROGRAM_NAME;
+				cur.ProgramName = CommonCls.CONST_DUMMY_PROGRAM_NAME;
 			} else {
 				cur.ProgramName = CommonCls.CUR_UWP_PROGRAM_NAME;
 			}
@@ -57,12 +57,12 @@ namespace WindowPositionRestore {
 			if (cur == null) {
 				return 0;
 			}
-			int retval = listWinX.IndexOf(cur);
+			int retval = ListWin.IndexOf(cur);
 			return retval;
 		}
 
 		public int IndexOfLastWindow() {
-			int s = listWinX.Count - 1;
+			int s = ListWin.Count - 1;
 			// An empty list yields 0 rather than -1.
 			if (s < 0) {
 				s = 0;
@@ -73,7 +73,7 @@ namespace WindowPositionRestore {
 		public bool IsExecOrderAlive(IntPtr hwnd, int execOrder) {
 			// The window's own handle is excluded, so only another window holding the same order
 			// counts as a clash.
-			var cur = listWinX.FirstOrDefault(c => c.ExecOrder == execOrder && (IntPtr)c.Hwnd != hwnd);
+			var cur = ListWin.FirstOrDefault(c => c.ExecOrder == execOrder && (IntPtr)c.Hwnd != hwnd);
 			if (cur == null) { return false; }
 			return true;
 		}
@@ -86,7 +86,7 @@ namespace WindowPositionRestore {
 			if (cur.ExecOrder == 0) {
 				// Max throws on an empty list, so this needs at least one entry, normally the one
 				// being changed.
-				int max = listWinX.Max(c => c.ExecOrder);
+				int max = ListWin.Max(c => c.ExecOrder);
 				if (int.MaxValue == max) {
 					max = -1;
 				}

@@ -102,10 +102,10 @@ namespace WindowPositionRestore
         /// </summary>
         public bool RectInCInfoWindow_ChangePosition(IntPtr hwnd, int innerWin_left, int innerWin_top)
         {
-            var innerRect = Windows.ListWin.FirstOrDefault(c => c.Hwnd == hwnd); ;
-            if (innerRect != null)
+            var infoWin = Windows.ListWin.FirstOrDefault(c => c.Hwnd == hwnd);
+            if (infoWin != null)
             {
-                innerRect.SetPosition(innerWin_left, innerWin_top);
+                infoWin.SetPosition(innerWin_left, innerWin_top);
             }
             return true;
         }
@@ -234,14 +234,14 @@ namespace WindowPositionRestore
                             }
                             if (tmp.ProgramName == "")
                             {
-                                tmp.ProgramName = CommonCls.CONSTDUMMY_PROGRAM_NAME;
+                                tmp.ProgramName = CommonCls.CONST_DUMMY_PROGRAM_NAME;
                             }
                             // A border size of 0 is recomputed from the DPI of the window's
                             // rectangle when running under the Windows 10 app name; otherwise it
                             // stays 0.
                             if (tmp.BorderSize == 0)
                             {
-                                if(CommonCls.CUR_UWP_PROGRAM_NAME == CommonCls.CONSTUWP_PROGRAM_NAME_WIN10)
+                                if(CommonCls.CUR_UWP_PROGRAM_NAME == CommonCls.CONST_UWP_PROGRAM_NAME_WIN10)
                                 {
                                     tmp.BorderSize = GetBorderSizeFromRect(tmp.Rect);
                                 }else
@@ -711,9 +711,9 @@ namespace WindowPositionRestore
             int borderSize = GetBorderSizeFromRect(initRect);
 
             //位置情報リストに１行追加。Exeは実行しない。
-            CInfoWindow all = new CInfoWindow(initRect, /*nProcID*/0u, /*nThreadID*/0u, Properties.Resources.ListWindow_NewRow, CommonCls.CONSTDUMMY_PROGRAM_NAME, maxHwnd, false, "", false, borderSize);
-            Windows.ListWin.Insert(index, all);
-            return all;
+            CInfoWindow newWin = new CInfoWindow(initRect, /*nProcID*/0u, /*nParentProcID*/0u, Properties.Resources.ListWindow_NewRow, CommonCls.CONST_DUMMY_PROGRAM_NAME, maxHwnd, false, "", false, borderSize);
+            Windows.ListWin.Insert(index, newWin);
+            return newWin;
         }
 
         public void DelWindow(IntPtr hwnd)
@@ -730,18 +730,18 @@ namespace WindowPositionRestore
         /// Stores an edited inner rectangle with the border size worked out for the display it lies
         /// on; e.g. left 10, width 300 gives right 310.
         /// </summary>
-        public void SetEditPositionWithCalculatingBorder(CInfoWindow cur, int innerWin_left, int innerWin_top, int innerWin_width, int innerWin_heignt)
+        public void SetEditPositionWithCalculatingBorder(CInfoWindow cur, int innerWin_left, int innerWin_top, int innerWin_width, int innerWin_height)
         {
             StRes wRect = new StRes();
             wRect.left = innerWin_left;
             wRect.top = innerWin_top;
             wRect.right = innerWin_left + innerWin_width;
-            wRect.bottom = innerWin_top + innerWin_heignt;
+            wRect.bottom = innerWin_top + innerWin_height;
             int borderSize = GetBorderSizeFromRect(wRect);
             cur.SetEditPosition(innerWin_left,
                                 innerWin_top,
                                 innerWin_width,
-                                innerWin_heignt,
+                                innerWin_height,
                                 borderSize);
         }
 
@@ -751,7 +751,7 @@ namespace WindowPositionRestore
         /// </summary>
         private int GetBorderSizeFromRect(StRes rect)
         {
-            if (CommonCls.CUR_UWP_PROGRAM_NAME == CommonCls.CONSTUWP_PROGRAM_NAME_WIN81)
+            if (CommonCls.CUR_UWP_PROGRAM_NAME == CommonCls.CONST_UWP_PROGRAM_NAME_WIN81)
             {
                 //for Win8.1
                 return 0;

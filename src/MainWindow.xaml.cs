@@ -403,9 +403,9 @@ namespace WindowPositionRestore
 			}
 			string tmpstr = myrect.Name.Substring(myrect.Name.IndexOf(_prefixWord) + _prefixWord.Length);
 			IntPtr hWnd = (IntPtr)long.Parse(tmpstr);
-			var infoText = ((MainViewModel)DataContext).CInfoWindow_GetByHwnd(hWnd);
-			_subWin.RectSelectIndex(infoText);
-			_selectWin.AddSelectedWindow(infoText.Clone(), _bRadioButton);
+			var infoWin = ((MainViewModel)DataContext).CInfoWindow_GetByHwnd(hWnd);
+			_subWin.RectSelectIndex(infoWin);
+			_selectWin.AddSelectedWindow(infoWin.Clone(), _bRadioButton);
 		}
 
 		// hWndを探し枠を赤くする
@@ -879,7 +879,7 @@ namespace WindowPositionRestore
 				PresentationSource source = PresentationSource.FromVisual(this);
 
 				bool bDxgi = false;
-				brimage = ((MainViewModel)DataContext).Windows.CaptureActiveWindow4_widthDXGI(
+				brimage = ((MainViewModel)DataContext).Windows.CaptureActiveWindow_withDXGI(
 					item.Hwnd,
 					_xScale, _yScale, _displayMaxLeft, _displayMaxTop,
 					source.CompositionTarget.TransformToDevice.M11, source.CompositionTarget.TransformToDevice.M22,
@@ -1118,33 +1118,33 @@ namespace WindowPositionRestore
 			if (radio.Name == "Radio1")
 			{
 				_bRadioButton = true;
-				if (button1 != null)
+				if (buttonLoad != null)
 				{
-					button1.IsEnabled = false;
+					buttonLoad.IsEnabled = false;
 				}
 				if (buttonSave != null)
 				{
 					buttonSave.IsEnabled = false;
 				}
-				if (button3 != null)
+				if (buttonExec != null)
 				{
-					button3.IsEnabled = false;
+					buttonExec.IsEnabled = false;
 				}
 			}
 			else
 			{
 				_bRadioButton = false;
-				if (button1 != null)
+				if (buttonLoad != null)
 				{
-					button1.IsEnabled = true;
+					buttonLoad.IsEnabled = true;
 				}
 				if (buttonSave != null)
 				{
 					buttonSave.IsEnabled = true;
 				}
-				if (button3 != null)
+				if (buttonExec != null)
 				{
-					button3.IsEnabled = true;
+					buttonExec.IsEnabled = true;
 				}
 				((MainViewModel)DataContext).XMLfileName = "";
 				_selectWin.UnSelectedWindow(_bRadioButton);
@@ -1162,17 +1162,17 @@ namespace WindowPositionRestore
 			{
 				Radio2.IsChecked = true;
 				_bRadioButton = false;
-				if (button1 != null)
+				if (buttonLoad != null)
 				{
-					button1.IsEnabled = true;
+					buttonLoad.IsEnabled = true;
 				}
 				if (buttonSave != null)
 				{
 					buttonSave.IsEnabled = true;
 				}
-				if (button3 != null)
+				if (buttonExec != null)
 				{
-					button3.IsEnabled = true;
+					buttonExec.IsEnabled = true;
 				}
 
 			}
@@ -1243,11 +1243,11 @@ namespace WindowPositionRestore
 		//
 		// 削除
 		//
-		public void DelWindows_FromList(List<IntPtr> indexList)
+		public void DelWindows_FromList(List<IntPtr> hwndList)
 		{
 			// Each handle loses its map rectangle, if it has one, and its view-model entry;
 			// handles with no rectangle are still removed from the model.
-			foreach (var hwnd in indexList)
+			foreach (var hwnd in hwndList)
 			{
 				var myrect = myGrid.Children.OfType<Rectangle>().FirstOrDefault(c => c.Name == _prefixWord + hwnd.ToString());
 				if (myrect != null)

@@ -550,7 +550,7 @@ namespace WindowPositionRestore
         {
             // History, pins and the auto-restore flag are written to settings before shutdown.
             // Exiting by any other route skips this save.
-            SaveLoadXMLHistoryAndXMLPin();
+            SaveXMLHistoryAndXMLPin();
             System.Windows.Application.Current.Shutdown();
         }
 
@@ -597,7 +597,7 @@ namespace WindowPositionRestore
         }
 
         //XMLヒストリー・ピンデータの保存
-        public void SaveLoadXMLHistoryAndXMLPin()
+        public void SaveXMLHistoryAndXMLPin()
         {
             //残っているピンは消す
             int i = 0;

@@ -35,7 +35,7 @@ namespace WindowPositionRestore
         public static int GetBorderSizeFromDWM(IntPtr hwnd, StRes rect)
         {
             // On Windows 8.1 hosts the border is treated as zero.
-            if (CommonCls.CUR_UWP_PROGRAM_NAME == CommonCls.CONSTUWP_PROGRAM_NAME_WIN81)
+            if (CommonCls.CUR_UWP_PROGRAM_NAME == CommonCls.CONST_UWP_PROGRAM_NAME_WIN81)
             {
                 return 0;
             }

@@ -18,7 +18,7 @@ public class ListAndIgnoreTests
     {
         var vm = new ListViewModel();
         vm.SetListInformation(new ObservableCollection<CInfoWindow> { Row(1, 2), Row(2, 5), Row(3, 0) });
-        var cur = vm.listWinX[2];
+        var cur = vm.ListWin[2];
 
         vm.ChangeExecOrder(cur);
         Assert.Equal(6, cur.ExecOrder);
@@ -40,14 +40,14 @@ public class ListAndIgnoreTests
     [Fact]
     public void StoreMarkTogglesBetweenStoreHostAndPlaceholder()
     {
-        CommonCls.CUR_UWP_PROGRAM_NAME = CommonCls.CONSTUWP_PROGRAM_NAME_WIN10;
+        CommonCls.CUR_UWP_PROGRAM_NAME = CommonCls.CONST_UWP_PROGRAM_NAME_WIN10;
         var vm = new ListViewModel();
         var cur = new CInfoWindow { ProgramName = "notepad.exe" };
 
         vm.ChangeStore(cur);
-        Assert.Equal(CommonCls.CONSTUWP_PROGRAM_NAME_WIN10, cur.ProgramName);
+        Assert.Equal(CommonCls.CONST_UWP_PROGRAM_NAME_WIN10, cur.ProgramName);
         vm.ChangeStore(cur);
-        Assert.Equal(CommonCls.CONSTDUMMY_PROGRAM_NAME, cur.ProgramName);
+        Assert.Equal(CommonCls.CONST_DUMMY_PROGRAM_NAME, cur.ProgramName);
     }
 
     [Fact]
