@@ -215,7 +215,7 @@ namespace WindowPositionRestore
             int borderSize = Utill.GetBorderSizeFromDWM(hwnd, windowInfo.rcWindow);
 
             //リストに登録されているか確認
-            CInfoWindow windows = _listWin.FirstOrDefault(c => (IntPtr)c.Hwnd == hwnd);
+            CInfoWindow windows = _listWin.FirstOrDefault(c => c.Hwnd == hwnd);
 
             //すでにリストにあるか
             if (windows == null)
@@ -293,8 +293,8 @@ namespace WindowPositionRestore
             outRect.right = (int)((outRect.right - displayMaxLeft) * xScale * transFormDeviceX);
             outRect.bottom = (int)((outRect.bottom - displayMaxTop) * yScale * transFormDeviceY);
 
-            int width = (int)(outRect.right - outRect.left);
-            int height = (int)(outRect.bottom - outRect.top);
+            int width = outRect.right - outRect.left;
+            int height = outRect.bottom - outRect.top;
             // A zero or inverted rectangle, for instance when the frame bounds could not be read,
             // yields no preview.
             if (width <= 0 || height <= 0) {
@@ -313,8 +313,8 @@ namespace WindowPositionRestore
                 case SYS_NORMAL:
                     //メモリから読み込む処理
                     BitmapSource image = System.Windows.Media.Imaging.BitmapSource.Create(
-                                                                    (int)width,
-                                                                    (int)height,
+                                                                    width,
+                                                                    height,
                                                                     wpfDpiScaleX,
                                                                     wpfDpiScaleY,
                                                                     System.Windows.Media.PixelFormats.Bgr32,
@@ -326,7 +326,7 @@ namespace WindowPositionRestore
                     imageBrush.ViewportUnits = System.Windows.Media.BrushMappingMode.Absolute;
                     // Stretch None with an absolute viewport of the bitmap size draws the image at
                     // its pixel size, anchored top-left.
-                    imageBrush.Viewport = new System.Windows.Rect(0, 0, (int)(width), (int)(height));
+                    imageBrush.Viewport = new System.Windows.Rect(0, 0, width, height);
                     imageBrush.AlignmentX = System.Windows.Media.AlignmentX.Left;
                     imageBrush.AlignmentY = System.Windows.Media.AlignmentY.Top;
                     imageBrush.Stretch = System.Windows.Media.Stretch.None;
@@ -385,8 +385,8 @@ namespace WindowPositionRestore
                 case SYS_NORMAL:
                     //メモリから読み込む処理
                     BitmapSource image = System.Windows.Media.Imaging.BitmapSource.Create(
-                                                                    (int)width,
-                                                                    (int)height,
+                                                                    width,
+                                                                    height,
                                                                     wpfDpiScaleX,
                                                                     wpfDpiScaleY,
                                                                     System.Windows.Media.PixelFormats.Bgr32,

@@ -272,7 +272,7 @@ namespace WindowPositionRestore
                 cntPrg++;
                 prog.Report(new ProgressReport()
                 {
-                    percent = (int)(((float)cntPrg / (float)_window.Count) * 100),
+                    percent = (int)(((float)cntPrg / _window.Count) * 100),
                     detailStr = String.Format(Properties.Resources.InformationWindow_Detail_02_02, cntPrg, h.WindowTitle),
                     errorStr = ""
                 });
@@ -310,7 +310,7 @@ namespace WindowPositionRestore
                 cntPrg++;
                 prog.Report(new ProgressReport()
                 {
-                    percent = (int)(((float)cntPrg / (float)_window.Count) * 100),
+                    percent = (int)(((float)cntPrg / _window.Count) * 100),
                     detailStr = String.Format(Properties.Resources.InformationWindow_Detail_02_02, cntPrg, h.WindowTitle),
                     errorStr = ""
                 });

@@ -47,9 +47,6 @@ namespace WindowPositionRestore
         public bool LoadIgnoreWin()
         {
             string fileName = GetFileFullPath();
-            // Reached only when the file exists but cannot be read; the defaults have been loaded
-            // by then, yet false is still returned.
-            const Boolean retOk = false;
 
             if (System.IO.File.Exists(fileName))
             {
@@ -77,7 +74,9 @@ namespace WindowPositionRestore
                 SetDefaultIgnore();
                 return true;
             }
-            return retOk;
+            // Reached only when the file exists but cannot be read; the defaults have been loaded
+            // by then, yet false is still returned.
+            return false;
         }
 
         /// <summary>
@@ -137,7 +136,6 @@ namespace WindowPositionRestore
         public bool SaveIgnoreWin()
         {
             string fileName = GetFileFullPath();
-            const Boolean retOk = true;
 
             XmlSerializer serializer = new XmlSerializer(typeof(ObservableCollection<CIgnoreWindow>));
             using (StreamWriter sw = new StreamWriter(fileName, false, System.Text.Encoding.UTF8))
@@ -146,7 +144,7 @@ namespace WindowPositionRestore
                 sw.Flush();
             }
 
-            return retOk;
+            return true;
         }
 
         /// <summary>

@@ -57,8 +57,7 @@ namespace WindowPositionRestore {
 			if (cur == null) {
 				return 0;
 			}
-			int retval = ListWin.IndexOf(cur);
-			return retval;
+			return ListWin.IndexOf(cur);
 		}
 
 		public int IndexOfLastWindow() {
@@ -73,7 +72,7 @@ namespace WindowPositionRestore {
 		public bool IsExecOrderAlive(IntPtr hwnd, int execOrder) {
 			// The window's own handle is excluded, so only another window holding the same order
 			// counts as a clash.
-			var cur = ListWin.FirstOrDefault(c => c.ExecOrder == execOrder && (IntPtr)c.Hwnd != hwnd);
+			var cur = ListWin.FirstOrDefault(c => c.ExecOrder == execOrder && c.Hwnd != hwnd);
 			if (cur == null) { return false; }
 			return true;
 		}

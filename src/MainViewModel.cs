@@ -290,8 +290,7 @@ namespace WindowPositionRestore
         public void ExecExecute()
         {
             //初回起動時に実行された場合は、イベントを生成できないためキャンセルはできない。
-            bool ret;
-            ret = ExecProgram(null, new CancellationToken(), null);
+            bool ret = ExecProgram(null, new CancellationToken(), null);
             (Application.Current as App).SaveLayoutLastExecPosition();
 
             //辞書に保存しておく
@@ -343,7 +342,7 @@ namespace WindowPositionRestore
                     // Percent is counted against the whole list, not just the launched rows, so it
                     // may not reach 100; e.g. 2 of 4 rows launched with 8 rows in the list ends at
                     // 25.
-                    prog.Report(new ProgressReport() { percent = (int)((float)count / (float)Windows.ListWin.Count * 100), detailStr = string.Format(Properties.Resources.InformationWindow_Detail_01_01, count, cur.CommandLine, cur.WindowTitle), errorStr = "" });
+                    prog.Report(new ProgressReport() { percent = (int)((float)count / Windows.ListWin.Count * 100), detailStr = string.Format(Properties.Resources.InformationWindow_Detail_01_01, count, cur.CommandLine, cur.WindowTitle), errorStr = "" });
                 }
 
                 try
@@ -464,7 +463,7 @@ namespace WindowPositionRestore
                         else
                         {
                             eventDoing.Reset();
-                            prog.Report(new ProgressReport() { percent = (int)((float)count / (float)Windows.ListWin.Count * 100), detailStr = string.Format(Properties.Resources.InformationWindow_Detail_01_01, count, cur.CommandLine, cur.WindowTitle), 
+                            prog.Report(new ProgressReport() { percent = (int)((float)count / Windows.ListWin.Count * 100), detailStr = string.Format(Properties.Resources.InformationWindow_Detail_01_01, count, cur.CommandLine, cur.WindowTitle), 
                                                                errorStr = string.Format(Properties.Resources.Error_01_Message_Contents_04, cur.WindowTitle), bContinueFlag = true });
                         }
                         continue;
@@ -484,7 +483,7 @@ namespace WindowPositionRestore
                             eventDoing.Reset();
                             prog.Report(new ProgressReport()
                             {
-                                percent = (int)((float)count / (float)Windows.ListWin.Count * 100),
+                                percent = (int)((float)count / Windows.ListWin.Count * 100),
                                 detailStr = string.Format(Properties.Resources.InformationWindow_Detail_01_01, count, cur.CommandLine, cur.WindowTitle),
                                 errorStr = string.Format(Properties.Resources.Error_01_Message_Contents_02, cur.WindowTitle),
                                 bContinueFlag = true
@@ -544,7 +543,7 @@ namespace WindowPositionRestore
                         else
                         {
                             eventDoing.Reset();
-                            prog.Report(new ProgressReport() { percent = (int)((float)count / (float)Windows.ListWin.Count * 100), detailStr = string.Format(Properties.Resources.InformationWindow_Detail_01_01, count, cur.CommandLine, cur.WindowTitle), 
+                            prog.Report(new ProgressReport() { percent = (int)((float)count / Windows.ListWin.Count * 100), detailStr = string.Format(Properties.Resources.InformationWindow_Detail_01_01, count, cur.CommandLine, cur.WindowTitle), 
                                                                errorStr = string.Format(Properties.Resources.Error_01_Message_Contents_05, cur.WindowTitle), bContinueFlag = true });
                         }
                     }
@@ -589,7 +588,7 @@ namespace WindowPositionRestore
                     else
                     {
                         eventDoing.Reset();
-                        prog.Report(new ProgressReport() { percent = (int)((float)count / (float)Windows.ListWin.Count * 100), detailStr = string.Format(Properties.Resources.InformationWindow_Detail_01_01, count, cur.CommandLine, cur.WindowTitle), errorStr = string.Format(Properties.Resources.Error_01_Message_Contents_01, cur.WindowTitle, ex.Message) });
+                        prog.Report(new ProgressReport() { percent = (int)((float)count / Windows.ListWin.Count * 100), detailStr = string.Format(Properties.Resources.InformationWindow_Detail_01_01, count, cur.CommandLine, cur.WindowTitle), errorStr = string.Format(Properties.Resources.Error_01_Message_Contents_01, cur.WindowTitle, ex.Message) });
                     }
                     continue;
                 }
@@ -643,7 +642,7 @@ namespace WindowPositionRestore
 
                 // Percent here uses the zero-based index, so the first window shows 0 and the last
                 // never reaches 100.
-                prog.Report(new ProgressReport() { percent = (int)((float)index / (float)Windows.ListWin.Count * 100), detailStr = string.Format(Properties.Resources.InformationWindow_Detail_02_02, index, cur.WindowTitle), errorStr = "" });
+                prog.Report(new ProgressReport() { percent = (int)((float)index / Windows.ListWin.Count * 100), detailStr = string.Format(Properties.Resources.InformationWindow_Detail_02_02, index, cur.WindowTitle), errorStr = "" });
 
                 if (cur.Iconic == true)
                 {

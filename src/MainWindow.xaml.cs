@@ -136,10 +136,6 @@ namespace WindowPositionRestore
 			// ウィンドウの終了時にタイマーを止めるように設定
 			Closing += new System.ComponentModel.CancelEventHandler(StopTimer);
 
-			ContentRendered += (s, e) =>
-			{
-			};
-
 			// FPS表示を隠す
 			if (!WindowPositionRestore.Properties.Settings.Default.VisibleFPS)
 			{
@@ -289,7 +285,7 @@ namespace WindowPositionRestore
 					}
 					else
 					{
-						labelFPS.Content = $"";
+						labelFPS.Content = "";
 					}
 				}
 
@@ -300,16 +296,14 @@ namespace WindowPositionRestore
 				DrawRect_Executed();
 
 				// ListDataGridを選択する
-				CInfoWindow infoWin;
 				// Looks the selection up again in the fresh data, because the stored selection is
 				// a clone and may be stale or gone.
-				infoWin = _selectWin.GetSelectWindow(_bRadioButton);
+				CInfoWindow infoWin = _selectWin.GetSelectWindow(_bRadioButton);
 				if (infoWin != null)
 				{
 					CInfoWindow SelectedCInfoWindow = ((MainViewModel)DataContext).CInfoWindow_GetByWindow(infoWin);
 					if (SelectedCInfoWindow != null)
 					{
-						int index = ((MainViewModel)DataContext).CInfoWindowIndex_GetByWindow(SelectedCInfoWindow);
 						_subWin.RectSelectIndex(SelectedCInfoWindow);
 					}
 				}
@@ -421,7 +415,7 @@ namespace WindowPositionRestore
 				var listWin = ((MainViewModel)DataContext).Windows.ListWin;
 				foreach (CInfoWindow infoWin in listWin)
 				{
-					if ((IntPtr)infoWin.Hwnd == hWnd)
+					if (infoWin.Hwnd == hWnd)
 					{
 						bSelected = true;
 						bool bSelectedFlag = false;
@@ -429,7 +423,7 @@ namespace WindowPositionRestore
 						{
 							// Clicking the window that is already selected sets bSelectedFlag,
 							// which stops the HWND_TOP call below from repeating.
-							if ((IntPtr)curSelectedWin.Hwnd == infoWin.Hwnd)
+							if (curSelectedWin.Hwnd == infoWin.Hwnd)
 							{
 								bSelectedFlag = true;
 							}
@@ -450,7 +444,7 @@ namespace WindowPositionRestore
 								// selection gets Count-1 and the new one Count, so the new one
 								// ends up above it and above every rectangle drawn with a lower
 								// index.
-								var item = listWin.FirstOrDefault(c => (IntPtr)c.Hwnd == curSelectedWin.Hwnd);
+								var item = listWin.FirstOrDefault(c => c.Hwnd == curSelectedWin.Hwnd);
 								if (item != null)
 								{
 									// あったら矩形オブジェクトの重なりを大きくする
@@ -475,7 +469,7 @@ namespace WindowPositionRestore
 							{
 								if (infoWin.Iconic)
 								{
-									DllIM.ShowWindow(infoWin.Hwnd, 9);	// SW_RESTORE
+									DllIM.ShowWindow(infoWin.Hwnd, (int)DllIM.SHOWWINDOW_MODE.SW_RESTORE);
 								}
 								else
 								{
@@ -531,8 +525,7 @@ namespace WindowPositionRestore
 			using (DrawingContext dc = drawingGroup.Open())
 			{
 				// 実行順の番号
-				FormattedText text;
-				text = new FormattedText(
+				FormattedText text = new FormattedText(
 					infoWin.ExecOrder.ToString(),
 					System.Globalization.CultureInfo.GetCultureInfo("en-us"),
 					FlowDirection.LeftToRight,
@@ -812,7 +805,7 @@ namespace WindowPositionRestore
 					continue;
 				}
 
-				if (activeWin != null && (IntPtr)activeWin.Hwnd == j.Hwnd)
+				if (activeWin != null && activeWin.Hwnd == j.Hwnd)
 				{
 					RectObject_DrawWindow(j, listWin.Count, true);
 				}
@@ -1194,7 +1187,7 @@ namespace WindowPositionRestore
 			{
 				var listWin = ((MainViewModel)DataContext).Windows.ListWin;
 
-				var infoWin = listWin.FirstOrDefault(c => (IntPtr)c.Hwnd == activeWin.Hwnd);
+				var infoWin = listWin.FirstOrDefault(c => c.Hwnd == activeWin.Hwnd);
 				if (infoWin != null)
 				{
 					// ボーダーを減らさない
@@ -1288,9 +1281,8 @@ namespace WindowPositionRestore
 			Top = 0;
 			if (_subWin != null)
 			{
-				PresentationSource source = PresentationSource.FromVisual(this);
 				_subWin.Left = Left;
-				_subWin.Top = Top + (Height);
+				_subWin.Top = Top + Height;
 			}
 			Window_Display_Front();
 		}

@@ -224,7 +224,6 @@ namespace WindowPositionRestore
             WF.ToolStripMenuItem menuItem = sender as WF.ToolStripMenuItem;
             System.Drawing.Rectangle r = menuItem.Bounds;
             string sFileName = menuItem.Text;
-            string sFilePath;
             //ピンボタンをクリックしたか？、ピンからヒストリーに変更ボタンをクリックしたか？
             switch (e.Button)
             {
@@ -359,7 +358,7 @@ namespace WindowPositionRestore
                             _myToolTip.Hide(contextMenuStrip1);
                         }
                         _nameOfToolTip = menuItem.Name;
-                        (sender as WF.ToolStripMenuItem).Invalidate();
+                        menuItem.Invalidate();
                         return;
                     }
                 }
@@ -399,7 +398,7 @@ namespace WindowPositionRestore
             // Invalidate repaints the item so the renderer can draw the pin state for the current
             // pointer position.
             _nameOfToolTip = menuItem.Name;
-            (sender as WF.ToolStripMenuItem).Invalidate();
+            menuItem.Invalidate();
         }
 
         //ヒストリー・ピン のマウスリープイベント       

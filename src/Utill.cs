@@ -41,7 +41,7 @@ namespace WindowPositionRestore
             }
 
             var curRect = new StRes();
-            DllIM.DwmGetWindowAttribute(hwnd, (uint)9, ref curRect, Marshal.SizeOf(typeof(StRes)));
+            DllIM.DwmGetWindowAttribute(hwnd, 9, ref curRect, Marshal.SizeOf(typeof(StRes)));
             var width = curRect.left - rect.left;
             if (width <= 0)
             {

@@ -7,15 +7,13 @@ namespace WindowPositionRestore {
         public Object Convert(Object value, Type targetType,
                               Object parameter, System.Globalization.CultureInfo culture) {
             // Shows a circle mark only for the store app name; every other name shows blank.
-            string v = ((String)value == CommonCls.CUR_UWP_PROGRAM_NAME) ? "〇" : "";
-            return v;
+            return ((String)value == CommonCls.CUR_UWP_PROGRAM_NAME) ? "〇" : "";
         }
 
         public Object ConvertBack(Object value, Type targetType,
                                   Object parameter, System.Globalization.CultureInfo culture) {
             // Only the circle mark maps back to the store app name; anything else becomes empty.
-            string v = ((String)value == "〇") ? CommonCls.CUR_UWP_PROGRAM_NAME : "";
-            return v;
+            return ((String)value == "〇") ? CommonCls.CUR_UWP_PROGRAM_NAME : "";
         }
     }
 }
