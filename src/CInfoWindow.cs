@@ -370,14 +370,14 @@ namespace WindowPositionRestore
         public CInfoWindow()
         {
         }
-        public CInfoWindow(StRes pRect, uint pPID, uint pPPID, String pW, String pP, IntPtr phWnd,
+        public CInfoWindow(StRes pRect, uint pPID, uint pPPID, String pWindowTitle, String pProgramName, IntPtr phWnd,
             Boolean iconic, String command, Boolean bFullScreen, int borderSize)
         {
             Rect = pRect;
             ProcessID = pPID;
             ParentProcessID = pPPID;
-            WindowTitle = pW;
-            ProgramName = pP;
+            WindowTitle = pWindowTitle;
+            ProgramName = pProgramName;
             Hwnd = phWnd;
             AliveFlag = true;
             Iconic = iconic;

@@ -215,7 +215,7 @@ namespace WindowPositionRestore
 		public static extern IntPtr	GetSystemMenu					(IntPtr hWnd, int bRevert);
 
 		[DllImport("User32.dll", EntryPoint="AppendMenu")]
-		public static extern int	AppendMenu						(IntPtr hMenu, int Flagsw, int IDNewItem, string lpNewItem);
+		public static extern int	AppendMenu						(IntPtr hMenu, int uFlags, int IDNewItem, string lpNewItem);
 
 		[DllImport("User32.dll")]
 		public static extern int	GetWindowLong					(IntPtr hwnd, int nIndex);
