@@ -92,11 +92,6 @@ namespace WindowPositionRestore
             return Windows.ListWin.FirstOrDefault(c => (c.Hwnd == cur.Hwnd && c.ProcessID == cur.ProcessID && c.ProgramName == cur.ProgramName));
         }
 
-        public int CInfoWindowIndex_GetByWindow(CInfoWindow cur)
-        {
-            return Windows.ListWin.IndexOf(cur);
-        }
-
         /// <summary>
         /// Always returns true, even when no window has the given Hwnd and nothing is moved.
         /// </summary>
